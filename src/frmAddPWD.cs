@@ -50,7 +50,7 @@ namespace PowerDelete
 
         static void Lock(string path, string password)
         {
-            var pff = path + ".pff";
+            var pff = path.TrimEnd('/', '\\') + ".pff";
             if (Directory.Exists(path))
                 ZipFile.CreateFromDirectory(path, pff, CompressionLevel.Optimal, true);
             else
