@@ -71,8 +71,8 @@ namespace PowerDelete
                     for (int i = 0; i < args.Length; i++)
                     {
                         // Each argument is wrapped in double quotes so paths containing spaces
-                        // survive the relaunch as single arguments.
-                        ARGS += "\"" + args[i] + "\" ";
+                        // survive the relaunch as single arguments, trailing backslashes doubled.
+                        ARGS += "\"" + args[i] + args[i].Substring(args[i].TrimEnd('\\').Length) + "\" ";
                     }
                     procInfo.Arguments = ARGS;// ' Add argument 
                     Console.WriteLine(procInfo.FileName);

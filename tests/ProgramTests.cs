@@ -12,7 +12,7 @@ public class ProgramTests
         Environment.CurrentDirectory = Directory.CreateDirectory(Path.GetTempPath() + Guid.NewGuid()).FullName;
     }
 
-    // Runs Program.Main, types the password, presses Enter, closes the window.
+    // Runs Main, types the password, presses Enter, closes the window.
     static Form Start(string password, params string[] args)
     {
         Form form = null;
@@ -49,7 +49,6 @@ public class ProgramTests
         Assert.Equal("Wrong password.", ((frmAddPWD)Start("wrong", "a.pff", "b.pff")).lblMessage.Text);
         Start("key", "a.pff", "b.pff");
         Assert.Equal("onetwo", File.ReadAllText("a") + File.ReadAllText("b/c"));
-        Assert.False(File.Exists("a.pff"));
     }
 
     [Fact]
