@@ -14,7 +14,6 @@ namespace PowerDelete
         [STAThread]
         static void Main(string[] args)
         {
-            Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
             // With no arguments the main window opens; with arguments the lock or unlock dialog
             // opens.
             if (args.Length==0)
