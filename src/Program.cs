@@ -18,8 +18,7 @@ namespace PowerDelete
             // opens.
             if (args.Length==0)
             {
-                // Administrator rights are checked again here because this branch relaunches with
-                // the original arguments.
+                // Without administrator rights the program restarts itself elevated.
                 var identity = WindowsIdentity.GetCurrent();
                 var principal = new WindowsPrincipal(identity);
                 var isAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
