@@ -72,7 +72,7 @@ namespace PowerDelete
                         // survive the relaunch as single arguments, trailing backslashes doubled.
                         ARGS += "\"" + args[i] + args[i].Substring(args[i].TrimEnd('\\').Length) + "\" ";
                     }
-                    procInfo.Arguments = ARGS;// ' Add argument 
+                    procInfo.Arguments = ARGS;
                     Console.WriteLine(procInfo.FileName);
                     procInfo.Verb = "runas";
                     Process.Start(procInfo);
